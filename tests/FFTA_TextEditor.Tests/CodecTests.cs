@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using FFTAROMEditor;
+using Xunit;
+
+namespace FFTA_TextEditor.Tests
+{
+    public class CodecTests
+    {
+        /// <summary>
+        /// Text-like bytes with near and far repeats, runs of 0x00 and 0xFF, and bytes that repeat
+        /// nothing.
+        /// </summary>
+        static byte[] Sample(int length, int noiseLength)
+        {
+            Random random = new Random(length);
+            byte[] far = new byte[24];
+            random.NextBytes(far);
+            byte[] noise = new byte[noiseLength];
+            random.NextBytes(noise);
+            byte[] all = System.Text.Encoding.ASCII.GetBytes("Marche, Marche and Montblanc. ").Concat(new byte[40]).Concat(far)
+                .Concat(Enumerable.Repeat((byte)0xFF, 9)).Concat(noise).Concat(far).Concat(new byte[] { 0, 7, 0xFF, 0xFF, 7 }).ToArray();
+            return Enumerable.Range(0, length).Select(i => all[i % all.Length]).ToArray();
+        }
+
+        [Fact]
+        public void Lzss_RoundTripsWhatItCompresses()
+        {
+            LZSS lzss = new LZSS();
+            byte[] source = Sample(2300, 2100);
+            byte[] block;
+            int size = lzss.Compress(source, out block);
+            byte[] back = new byte[source.Length];
+            int used;
+
+            Assert.Equal(source.Length, lzss.Decompress(block, ref back, out used));
+            Assert.Equal(source, back);
+            Assert.Equal(size, used);
+            Assert.True(size < source.Length);
+        }
+
+        [Fact]
+        public void Lzss_DefineCompressionListsTheCommandsOfABlock()
+        {
+            // Three literals, 4 bytes copied from 3 back, then three zeros: "abcabca" and 00 00 00.
+            byte[] block = { 0x00, 0x00, 0x00, 0x0A, 0x42, 0x61, 0x62, 0x63, 0x88, 0x02, 0x21 };
+            string[] listing = new LZSS().DefineCompression(new BinaryReader(new MemoryStream(block))).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Equal(new[] {
+                "42 -- -- --: The following 3 byte(s) are uncompressed:          61 62 63 ",
+                "88 02 -- --: Track back 0 bytes from data and copy 4 bytes.",
+                "21 -- -- --: Output 3 00-Bytes" }, listing);
+
+            byte[] unpacked;
+            new LZSS().Decompress(new BinaryReader(new MemoryStream(block)), out unpacked);
+            Assert.Equal(new byte[] { 0x61, 0x62, 0x63, 0x61, 0x62, 0x63, 0x61, 0, 0, 0 }, unpacked);
+        }
+
+        [Fact]
+        public void Lzss_StreamDecompressRefusesLengthsOver65536()
+        {
+            byte[] unpacked;
+            int used;
+            Assert.Equal(-1, new LZSS().Decompress(new BinaryReader(new MemoryStream(new byte[] { 0x00, 0x01, 0x00, 0x01, 0x40, 0x00 })), out unpacked, out used));
+            Assert.Null(unpacked);
+        }
+    }
+}
