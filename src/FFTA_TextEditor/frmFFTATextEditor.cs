@@ -91,6 +91,8 @@ namespace FFTA_TextEditor
 				this.chkHasHeader.Enabled = true;
 				this.txtSearchField.Enabled = true;
 				this.btnFind.Enabled = true;
+				this.chkFindStart.Enabled = true;
+				this.chkFindAll.Enabled = true;
 			}
 
 		}

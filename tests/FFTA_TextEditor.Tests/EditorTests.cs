@@ -74,7 +74,7 @@ namespace FFTA_TextEditor.Tests
             }
             using (frmFFTATextEditor editor = Open(Rom()))
             {
-                foreach (string control in new[] { "btnLoadString", "btnSaveString", "chkHasHeader", "txtSearchField", "btnFind" })
+                foreach (string control in new[] { "btnLoadString", "btnSaveString", "chkHasHeader", "txtSearchField", "btnFind", "chkFindStart", "chkFindAll" })
                 {
                     Assert.True(Get<Control>(editor, control).Enabled, control);
                 }
@@ -108,6 +108,22 @@ namespace FFTA_TextEditor.Tests
             {
                 Get<TextBox>(editor, "txtSearchField").Text = "text";
                 Assert.Equal(new[] { "0000500 Some text here", "0000540 More text" }, Results(editor));
+            }
+        }
+
+        [Fact]
+        public void Find_StepsThroughHitsOrListsThemAtTheirOwnOffsets()
+        {
+            using (frmFFTATextEditor editor = Open(Rom()))
+            {
+                Get<TextBox>(editor, "txtSearchField").Text = "text";
+                Get<CheckBox>(editor, "chkFindAll").Checked = false;
+                Assert.Equal(new[] { "0000500  Some text here" }, Results(editor));
+                Assert.Equal(new[] { "0000540  More text" }, Results(editor));
+
+                Get<CheckBox>(editor, "chkFindAll").Checked = true;
+                Get<CheckBox>(editor, "chkFindStart").Checked = false;
+                Assert.Equal(new[] { "0000506 text", "0000546 text" }, Results(editor));
             }
         }
 
