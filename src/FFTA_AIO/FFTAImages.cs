@@ -12,10 +12,27 @@ namespace FFTA_AIO
     class FFTAImages : FFTAObject
     {
         /// <summary>
-        /// The default 16-colour palette. Index 0 is drawn transparent whatever its colour.
+        /// The 16-colour palettes in the order of the editor's palette box: Default, White and
+        /// Textbox. Index 0 is drawn transparent whatever its colour; index 1 is the text ink.
         /// </summary>
         private Color[][] defPalettes = { new Color[] {
             Color.FromArgb(152, 136, 144), Color.FromArgb(16, 16, 8),
+            Color.FromArgb(96, 128, 112), Color.FromArgb(248, 248, 232),
+            Color.FromArgb(40, 72, 80), Color.FromArgb(168, 72, 8),
+            Color.FromArgb(232, 136, 0), Color.FromArgb(248, 240, 0),
+            Color.FromArgb(32, 80, 216), Color.FromArgb(88, 128, 248),
+            Color.FromArgb(120, 200, 232), Color.FromArgb(192, 240, 232),
+            Color.FromArgb(160, 192, 176), Color.FromArgb(32, 120, 8),
+            Color.FromArgb(64, 192, 32), Color.FromArgb(128, 232, 32)}, new Color[] {
+            Color.FromArgb(152, 136, 144), Color.FromArgb(248, 248, 248),
+            Color.FromArgb(96, 128, 112), Color.FromArgb(248, 248, 232),
+            Color.FromArgb(40, 72, 80), Color.FromArgb(168, 72, 8),
+            Color.FromArgb(232, 136, 0), Color.FromArgb(248, 240, 0),
+            Color.FromArgb(32, 80, 216), Color.FromArgb(88, 128, 248),
+            Color.FromArgb(120, 200, 232), Color.FromArgb(192, 240, 232),
+            Color.FromArgb(160, 192, 176), Color.FromArgb(32, 120, 8),
+            Color.FromArgb(64, 192, 32), Color.FromArgb(128, 232, 32)}, new Color[] {
+            Color.FromArgb(152, 136, 144), Color.FromArgb(56, 48, 40),
             Color.FromArgb(96, 128, 112), Color.FromArgb(248, 248, 232),
             Color.FromArgb(40, 72, 80), Color.FromArgb(168, 72, 8),
             Color.FromArgb(232, 136, 0), Color.FromArgb(248, 240, 0),

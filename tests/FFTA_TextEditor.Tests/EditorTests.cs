@@ -128,7 +128,7 @@ namespace FFTA_TextEditor.Tests
         }
 
         [Fact]
-        public void Preview_DrawsTheText()
+        public void Preview_DrawsTheTextInTheChosenPalette()
         {
             using (frmFFTATextEditor editor = Open(Rom()))
             {
@@ -136,6 +136,13 @@ namespace FFTA_TextEditor.Tests
                 Get<TextBox>(editor, "txtStringEdit").Text = "AB\nC";
                 Assert.Equal(new Size(preview.Width / 8 * 8, 32), preview.Image.Size);
                 Assert.Equal(new[] { Color.FromArgb(16, 16, 8) }, Ink(preview.Image));
+
+                Get<ComboBox>(editor, "cboTextPal").SelectedIndex = 1;
+                Assert.Equal(new[] { Color.FromArgb(248, 248, 248) }, Ink(preview.Image));
+
+                Get<ComboBox>(editor, "cboTextPal").SelectedIndex = 2;
+                Get<TextBox>(editor, "txtStringEdit").Text = "ABC";
+                Assert.Equal(new[] { Color.FromArgb(56, 48, 40) }, Ink(preview.Image));
             }
         }
 
