@@ -160,7 +160,7 @@ namespace FFTAROMEditor
             int srcbackpos;  //The source position in a previous block to compress from
             int outflag = 0; //Stores the amount of blocks compressed
             int srcpos = 0;  //Stores the actual position in the source for compression operations
-            int blockFill = 0; //Stores the scan position in the source to determine an EOF situation
+            int blockFill = 0; //Stores the scan position in the source while looking for a match
 
             int bufferpos;   //Stores temporary position in buffer for certain calculations
 
@@ -176,13 +176,14 @@ namespace FFTAROMEditor
             dest[2] = (byte)((sourceSize / 256) % 256);
             dest[3] = (byte)((sourceSize / 65536) % 256);
 
-            while (sourceSize > blockFill)
+            while (sourceSize > srcpos)
             {
                 flags = 0;
+                int i;
 
                 #region Data Block Preparation
 
-                for (int i = 7; i >= 0; i--) //Codes 8 blocks
+                for (i = 7; i >= 0 && srcpos < sourceSize; i--) //Codes 8 blocks, fewer where the source ends
                 {
                     // The look-back window is capped at 4096 because distances have 12 bits.
                     if (srcpos < 4096)
@@ -220,12 +221,12 @@ namespace FFTAROMEditor
                     // Shorter matches stay literals, since a reference takes two bytes.
                     if (lastmax >= 3)
                     {
-                        flags = (byte)(flags | (2 ^ i));
+                        flags = (byte)(flags | (1 << i));
 
                         if (lastmax >= 18)
                             lastmax = 18;
 
-                        buffer[i, 0] = (byte)((lastmax - 3) * 0x06 | (comprLength / 256));
+                        buffer[i, 0] = (byte)((lastmax - 3) * 0x10 | (comprLength / 256));
                         buffer[i, 1] = (byte)(comprLength % 256);
 
                         Inc(ref srcpos, lastmax);
@@ -246,17 +247,15 @@ namespace FFTAROMEditor
                 //Write the "value" to which block should use which compression mechanism    
                 dest[Inc(ref destpos) + 4] = flags;
 
-                for (int i = 7; i >= 0; i--)
+                for (int block = 7; block > i; block--) //Only the blocks coded above, so the last group ends with the source
                 {
                     // Output positions are offset by 4 to leave room for the header.
-                    dest[Inc(ref destpos) + 4] = buffer[i, 0]; //Write the block buffered above
+                    dest[Inc(ref destpos) + 4] = buffer[block, 0]; //Write the block buffered above
 
-                    if ((flags >= 0x80)) dest[Inc(ref destpos) + 4] = buffer[i, 1];
+                    if ((flags >= 0x80)) dest[Inc(ref destpos) + 4] = buffer[block, 1];
 
 
                     flags = (byte)(flags * 2 % 256);
-
-                    if (sourceSize < blockFill) break; //Stop filling the buffer if all remaining bytes are compressed
                 }
                 #endregion
             }

@@ -65,5 +65,22 @@ namespace FFTA_TextEditor.Tests
             Assert.Equal(-1, new LZSS().Decompress(new BinaryReader(new MemoryStream(new byte[] { 0x00, 0x01, 0x00, 0x01, 0x40, 0x00 })), out unpacked, out used));
             Assert.Null(unpacked);
         }
+
+        [Fact]
+        public void Lz77_RoundTripsAnyLength()
+        {
+            LZ77 lz77 = new LZ77();
+            foreach (int length in new[] { 17, 100, 1000, 5000 })
+            {
+                byte[] source = Sample(length, 200);
+                byte[] packed = new byte[length * 2 + 8];
+                int size = lz77.Compress(length, source, ref packed);
+                byte[] back = new byte[length];
+
+                Assert.Equal(length, lz77.Decompress(packed.Take(size).ToArray(), ref back));
+                Assert.Equal(source, back);
+                Assert.True(size - 4 < length, length + " bytes packed to " + size + " with the header");
+            }
+        }
     }
 }
