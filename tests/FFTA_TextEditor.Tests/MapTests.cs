@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using FFTAROMEditor;
 using Xunit;
@@ -39,7 +40,9 @@ namespace FFTA_TextEditor.Tests
             Pointer(rom, 1, 0x4, 0x800);
             Put(rom, MapData + 0x800, 0x01, 0xFF, 0xFF, 0xFF);
 
-            FFTAMap map = new FFTAMap(Save(rom), 1);
+            string path = Save(rom);
+            FFTAMap map = new FFTAMap(path, 1);
+            File.Delete(path);
 
             Assert.Equal(new[] { Color.FromArgb(248, 248, 248), Color.FromArgb(248, 0, 0) }, Get<Color[]>(map, "_palette"));
             Assert.Equal(tiles, Get<List<byte[]>>(map, "_tiledata").Single());

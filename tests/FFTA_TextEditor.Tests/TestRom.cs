@@ -85,12 +85,11 @@ namespace FFTA_TextEditor.Tests
             string folder = Path.Combine(Application.StartupPath, "Resources");
             bool made = !Directory.Exists(folder);
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "StringBookmarks.xml"), bookmarks ?? File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "StringBookmarks.xml")));
-
             frmFFTATextEditor editor = new frmFFTATextEditor();
             editor.Show();
             try
             {
+                File.WriteAllText(Path.Combine(folder, "StringBookmarks.xml"), bookmarks ?? File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "StringBookmarks.xml")));
                 string path = Save(rom);
                 Answer("Please select a ROM to open...", "Open", f => f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path);
                 Click(editor, "btnOpenROM_Click");
