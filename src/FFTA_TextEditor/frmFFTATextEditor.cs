@@ -214,9 +214,9 @@ namespace FFTA_TextEditor
 			{
 				byte[] textToInsert = fftaString.GetBytes(txtStringEdit.Text, FFTA_AIO.FFTAString.FFTAStringType.Any, true);
 
-				// The text is written uncompressed when the loaded string was not compressed, or
-				// when a header edit clears bit 0x02. Otherwise it is LZSS-compressed.
-				if (!fftaString.LastReadCompressed || (overwriteHeader && ((headerToSave & 0x02) == 0)))
+				// While a header edit is pending its bit 0x02 decides: LZSS when set, plain when
+				// clear. Otherwise the text is packed as the loaded string was.
+				if (overwriteHeader ? ((headerToSave & 0x02) == 0) : !fftaString.LastReadCompressed)
 				{
 					// The 2 header bytes are counted only when the header box is ticked.
 					lblNewStringSize.Text = "Write Size: " + (textToInsert.Length + (chkHasHeader.Checked ? 2 : 0)).ToString() + " Bytes";

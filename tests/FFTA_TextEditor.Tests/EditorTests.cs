@@ -192,6 +192,27 @@ namespace FFTA_TextEditor.Tests
         }
 
         [Fact]
+        public void SaveString_PacksAPlainStringWhenTheHeaderEditTicksLzss()
+        {
+            byte[] rom = Rom();
+            Put(rom, 0x300, 0x01, 0x01);
+            using (frmFFTATextEditor editor = Open(rom))
+            {
+                Load(editor, 0x300, true);
+                Answer("String Header Editor", "OK", f => f.Controls.OfType<CheckBox>().First().Checked = true);
+                Click(editor, "btnEditHeader_Click");
+                Get<TextBox>(editor, "txtStringEdit").Text = "Kupo!";
+                Assert.EndsWith("LZSS", Shown(editor, "lblNewStringSize"));
+                Answer("Commit Action", "Yes");
+                Click(editor, "btnSaveString_Click");
+
+                Load(editor, 0x300, true);
+                Assert.Equal("Kupo!", Shown(editor, "txtStringEdit"));
+                Assert.Equal(new[] { "Header: 03 01", "Compression: LZSS" }, Info(editor).Take(2));
+            }
+        }
+
+        [Fact]
         public void Bookmarks_ListTheTablesStringsAndLoadOnDoubleClick()
         {
             byte[] rom = Rom();
