@@ -51,15 +51,23 @@ namespace FFTA_AIO
         public bool LastReadCompressed { get => lastReadCompressed; }
         public string LastReadHeader { get => lastReadHeader; }
 
+        /// <summary>
+        /// Reads plain text with no header. Only LastReadLength is set: LastReadHeader and
+        /// LastReadCompressed keep describing the last read with hasHeader given.
+        /// </summary>
         public string ReadString(int offset, string newLine)
         {
-            return ReadString(offset, newLine, false);
+            int length;
+            string text = ReadText(mArray, offset, newLine, out length);
+            lastReadLength = length;
+            return text;
         }
 
         /// <summary>
         /// With a header the two bytes at offset are a little-endian header and the text follows
-        /// them. Header bit 0x0002 marks an LZSS block instead of plain text. LastReadLength counts
-        /// every byte the string takes in the ROM, header included.
+        /// them. Header bit 0x0002 marks an LZSS block instead of plain text; a block length the
+        /// codec refuses (below 0 or over 65536) reads as empty text 2 bytes long. LastReadLength
+        /// counts every byte the string takes in the ROM, header included.
         /// </summary>
         public string ReadString(int offset, string newLine, bool hasHeader)
         {
@@ -69,9 +77,7 @@ namespace FFTA_AIO
 
             if (!hasHeader)
             {
-                string text = ReadText(mArray, offset, newLine, out length);
-                lastReadLength = length;
-                return text;
+                return ReadString(offset, newLine);
             }
 
             UInt16 header = GetUInt16(offset);
@@ -84,13 +90,20 @@ namespace FFTA_AIO
                 return text;
             }
 
+            lastReadCompressed = true;
+            int blockLength = GetBigInt32(offset + 2);
+            if (blockLength < 0 || blockLength > 65536)
+            {
+                lastReadLength = 2;
+                return "";
+            }
+
             // A block needs at most two source bytes for each byte it unpacks, past its 4-byte
             // length, so only that much of the ROM is copied out for the codec.
-            byte[] unpacked = new byte[GetBigInt32(offset + 2)];
+            byte[] unpacked = new byte[blockLength];
             byte[] block = mArray.GetRange(offset + 2, Math.Min(mArray.Count - offset - 2, 8 + unpacked.Length * 2)).ToArray();
             lzss.Decompress(block, ref unpacked, out length);
 
-            lastReadCompressed = true;
             lastReadLength = 2 + length;
             return ReadText(unpacked, 0, newLine, out length);
         }
@@ -184,10 +197,20 @@ namespace FFTA_AIO
         /// Looks for the encoded text from SearchStartPos on. Returns the offset of the hit, or with
         /// findStart the offset just after the 0x00 before it, and -1 when there is none. The
         /// length of the encoded text is given back through stringLength and LastReadLength.
+        /// Text that has no encoding is found nowhere.
         /// </summary>
         public int FindNextString(string text, bool findStart, out int stringLength)
         {
-            byte[] search = GetBytes(text, FFTAStringType.Any, false);
+            byte[] search;
+            stringLength = 0;
+            try
+            {
+                search = GetBytes(text, FFTAStringType.Any, false);
+            }
+            catch
+            {
+                return -1;
+            }
             stringLength = search.Length;
             lastReadLength = search.Length;
 

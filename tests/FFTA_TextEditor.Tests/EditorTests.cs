@@ -128,6 +128,29 @@ namespace FFTA_TextEditor.Tests
         }
 
         [Fact]
+        public void Editor_KeepsRunningOnUnencodableSearchesBadBlocksAndHeaderEditsAfterAFind()
+        {
+            using (frmFFTATextEditor editor = Open(Rom()))
+            {
+                Get<TextBox>(editor, "txtSearchField").Text = "\u00E9";
+                Assert.Empty(Results(editor));
+
+                // "Some text here" read as a header: 53 6F has bit 0x02, "me" and a space a length over 65536.
+                Load(editor, 0x500, true);
+                Assert.Equal("", Shown(editor, "txtStringEdit"));
+                Assert.Equal("Compression: LZSS", Shown(editor, "lblCompression"));
+
+                Load(editor, 0x300, true);
+                Get<TextBox>(editor, "txtSearchField").Text = "text";
+                Results(editor);
+                string opened = null;
+                Answer("String Header Editor", "OK", f => opened = Get<Label>(f, "lblHexHeader").Text);
+                Click(editor, "btnEditHeader_Click");
+                Assert.Equal("00 1A", opened);
+            }
+        }
+
+        [Fact]
         public void Preview_DrawsTheTextInTheChosenPalette()
         {
             using (frmFFTATextEditor editor = Open(Rom()))
