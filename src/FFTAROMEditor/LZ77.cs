@@ -96,24 +96,21 @@ namespace FFTAROMEditor
         {
             int DataSize = br.ReadInt32();
             int j, disp;
-            int sourcepos = 0, destpos = 0;
+            int destpos = 0;
             int blockcount, count, bit;
             int sizeRemaining = DataSize / 256;
             int returnvalueSize = sizeRemaining;
             dest = new byte[returnvalueSize];
-            // Reads exactly size bytes of input after the header, so the reader ends there however
-            // many bytes were used.
-            byte[] source = br.ReadBytes(returnvalueSize);
+            // Reads the input a byte at a time, however many bytes it packs into, so the reader
+            // ends just after the last item used.
             while (sizeRemaining > 0)
             {
-                byte flags = source[sourcepos];
-                sourcepos++;
+                byte flags = br.ReadByte();
                 for (bit = 0; bit <= 7; bit++)
                 {
                     if ((flags & 0x80) != 0)
                     {
-                        int toInt = (source[sourcepos] << 8) | (source[sourcepos + 1]);
-                        sourcepos += 2;
+                        int toInt = (br.ReadByte() << 8) | br.ReadByte();
                         blockcount = (toInt >> 12) + 3;
                         disp = (toInt & 0x0FFF);
 
@@ -134,9 +131,8 @@ namespace FFTAROMEditor
                     }
                     else
                     {
-                        dest[destpos] = source[sourcepos];
+                        dest[destpos] = br.ReadByte();
                         destpos++;
-                        sourcepos++;
                         sizeRemaining--;
                         if (sizeRemaining == 0)
                         {

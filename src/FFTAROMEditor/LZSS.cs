@@ -14,9 +14,8 @@ namespace FFTAROMEditor
     {
         
         /// <summary>
-        /// Lists the commands in a block as text and writes no output. It reads destLen bytes of
-        /// source after the header, which holds as long as the compressed stream is no longer than
-        /// the unpacked data.
+        /// Lists the commands in a block as text and writes no output. It reads up to twice destLen
+        /// bytes of source after the header, the most a block of destLen bytes can take.
         /// </summary>
         public string DefineCompression(BinaryReader br)
         {
@@ -31,7 +30,7 @@ namespace FFTAROMEditor
             // Big-endian length, so 00 00 12 34 gives 0x1234 = 4660 bytes.
             destLen = source[3] | (source[2] << 8) | (source[1] << 16) | (source[0] << 24);
 
-            source = br.ReadBytes(destLen);
+            source = br.ReadBytes(destLen * 2);
             while (destPos < destLen)
             {
                 if ((source[sourcePos] & 0x80) == 0x80)
@@ -303,8 +302,7 @@ namespace FFTAROMEditor
 
         /// <summary>
         /// Reads the header and body from a stream and allocates dest itself. It refuses lengths
-        /// over 65536 and returns -1 with a null dest. It reads destLen bytes of body, so the
-        /// compressed data must not be longer than the unpacked data.
+        /// over 65536 and returns -1 with a null dest. The reader ends just after the block.
         /// </summary>
         public int Decompress(BinaryReader br, out byte[] dest, out int inSize)
         {
@@ -322,7 +320,8 @@ namespace FFTAROMEditor
                     inSize = 0;
                     return -1;
                 }
-                source = br.ReadBytes(destLen);
+                // A block takes at most two bytes for each byte it unpacks.
+                source = br.ReadBytes(destLen * 2);
                 dest = new byte[destLen];
 
                 while (destPos < destLen)
@@ -420,6 +419,7 @@ namespace FFTAROMEditor
                 }
                 // Adds back the 4 header bytes, because sourcePos here indexes the body only.
                 inSize = sourcePos + 4;
+                br.BaseStream.Position -= source.Length - sourcePos;
                 return destLen; 
 
             }
@@ -722,6 +722,19 @@ namespace FFTAROMEditor
                             //Handle uncompressed copying
                             if (uncomprBack > 0)
                             {
+                                // Literal commands hold at most 64 bytes, as below.
+                                while (uncomprBack > 64)
+                                {
+                                    ret.Add((byte)(0x7F));
+                                    for (j = 0; j < 64; j++)
+                                    {
+                                        ret.Add(source[i]);
+                                        i++;
+                                        uncommpressed--;
+                                        uncomprBack--;
+                                    }
+                                }
+
                                 //Copy backwards block
                                 ret.Add((byte)(0x40 + (((uncomprBack - 1) & 0x3F))));
 
@@ -763,6 +776,19 @@ namespace FFTAROMEditor
                             //Handle uncompressed copying
                             if (uncomprBackFF > 0)
                             {
+                                // Literal commands hold at most 64 bytes, as below.
+                                while (uncomprBackFF > 64)
+                                {
+                                    ret.Add((byte)(0x7F));
+                                    for (j = 0; j < 64; j++)
+                                    {
+                                        ret.Add(source[i]);
+                                        i++;
+                                        uncommpressed--;
+                                        uncomprBackFF--;
+                                    }
+                                }
+
                                 //Copy backwards block
                                 ret.Add((byte)(0x40 + (((uncomprBackFF - 1) & 0x3F))));
 

@@ -41,6 +41,32 @@ namespace FFTA_TextEditor.Tests
         }
 
         [Fact]
+        public void Lzss_KeepsLiteralRunsOver64BytesBeforeAFillAndReadsBlocksLongerThanTheirData()
+        {
+            LZSS lzss = new LZSS();
+            foreach (byte[] fill in new[] { new byte[] { 0, 0 }, new byte[] { 0xFF, 0xFF, 0xFF } })
+            {
+                byte[] source = Enumerable.Range(1, 70).Select(i => (byte)i).Concat(fill).ToArray();
+                byte[] block;
+                int size = lzss.Compress(source, out block);
+                byte[] back = new byte[source.Length];
+                Assert.Equal(source.Length, lzss.Decompress(block, ref back));
+                Assert.Equal(source, back);
+
+                // 70 literals and a fill take more bytes than they unpack to.
+                BinaryReader br = new BinaryReader(new MemoryStream(block.Concat(new byte[8]).ToArray()));
+                Assert.EndsWith((fill[0] == 0 ? "Output 2 00-Bytes" : "Output 3 FF-Bytes") + Environment.NewLine, lzss.DefineCompression(br));
+                br.BaseStream.Position = 0;
+                using (TestRom.Answer("LZSS Decompression Error", "OK"))
+                {
+                    Assert.Equal(source.Length, lzss.Decompress(br, out back));
+                }
+                Assert.Equal(source, back);
+                Assert.Equal(size, br.BaseStream.Position);
+            }
+        }
+
+        [Fact]
         public void Lzss_DefineCompressionListsTheCommandsOfABlock()
         {
             // Three literals, 4 bytes copied from 3 back, then three zeros: "abcabca" and 00 00 00.
@@ -80,6 +106,11 @@ namespace FFTA_TextEditor.Tests
                 Assert.Equal(length, lz77.Decompress(packed.Take(size).ToArray(), ref back));
                 Assert.Equal(source, back);
                 Assert.True(size - 4 < length, length + " bytes packed to " + size + " with the header");
+
+                BinaryReader br = new BinaryReader(new MemoryStream(packed));
+                Assert.Equal(length, lz77.Decompress(br, out back));
+                Assert.Equal(source, back);
+                Assert.Equal(size, br.BaseStream.Position);
             }
         }
     }

@@ -60,8 +60,9 @@ namespace FFTA_TextEditor.Tests
 
         /// <summary>
         /// Answers the next modal window with this title: fill runs on it, then button is pressed.
+        /// Disposing the timer stops waiting for a window that did not come.
         /// </summary>
-        public static void Answer(string title, string button, Action<Form> fill = null)
+        public static Timer Answer(string title, string button, Action<Form> fill = null)
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -73,6 +74,7 @@ namespace FFTA_TextEditor.Tests
                 window.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
             };
             timer.Start();
+            return timer;
         }
 
         /// <summary>
