@@ -105,7 +105,7 @@ namespace FFTAROMEditor
             // The whole ROM is copied to memory and the file is closed at once. Every loader below
             // sets the position itself before reading.
             MemoryStream ms = new MemoryStream();
-            using (FileStream fs = new FileStream(_ROM, FileMode.Open, FileAccess.ReadWrite))
+            using (FileStream fs = new FileStream(_ROM, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 fs.CopyTo(ms);
             }
@@ -212,10 +212,13 @@ namespace FFTAROMEditor
             {
                 for (int i1 = 0; i1 < 8; i1++)
                 {
-                    for (int j = 0; j < 8; j+=2)
+                    for (int j = 0; j < 8; j++)
                     {
-                        // The low nibble picks one of the 16 colours in this palette's row.
-                        cur_pixel = (_tiledata[0][pos * mapOffsetAnim1Data + i1 * 4 + j / 2] & 0xF) + (palette * 16);
+                        // A tile takes 32 bytes, 4 a row, two pixels a byte with the low nibble on the
+                        // left. A nibble picks one of the 16 colours in this palette's row.
+                        cur_pixel = ((_tiledata[0][index * 32 + i1 * 4 + j / 2] >> (j % 2 * 4)) & 0xF) + (palette * 16);
+                        // The slot's 8x8 square: tiles side by side, one row of tiles per palette.
+                        current = (palette * 8 + i1) * _stride + (index * 8 + j) * 4;
 
                         p[current] = _palette[cur_pixel].B;
                         p[current + 1] = _palette[cur_pixel].G;
@@ -229,6 +232,11 @@ namespace FFTAROMEditor
             }
 
             _tiles.UnlockBits(data);
+
+            using (Graphics g = Graphics.FromImage(i))
+            {
+                g.DrawImage(_tiles, new Rectangle(0, 0, 8, 8), new Rectangle(index * 8, palette * 8, 8, 8), GraphicsUnit.Pixel);
+            }
 
             return i;
         }
@@ -331,14 +339,15 @@ namespace FFTAROMEditor
                     data_pos += 2;
                     size -= 2;
 
-                    if ((((pos % 32) / 2)) > _mapwidth)
+                    // pos - 2 is the cell just written.
+                    if ((((pos - 2) % 32) / 2) + 1 > _mapwidth)
                     {
-                        _mapwidth = ((pos % 32) / 2);
+                        _mapwidth = (((pos - 2) % 32) / 2) + 1;
                     }
 
-                    if (((pos / 32) + 1) > _mapdepth)
+                    if (((pos - 2) / 32) + 1 > _mapdepth)
                     {
-                        _mapdepth = (pos / 32) + 1;
+                        _mapdepth = ((pos - 2) / 32) + 1;
                     }
                 }
             }

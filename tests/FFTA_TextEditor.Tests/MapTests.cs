@@ -50,5 +50,48 @@ namespace FFTA_TextEditor.Tests
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, Get<byte[]>(map, "_permissiondata").Skip(0x40).Take(4));
             Assert.Equal(new[] { 2, 3 }, new[] { Get<int>(map, "_mapwidth"), Get<int>(map, "_mapdepth") });
         }
+
+        [Fact]
+        public void LoadMap_ReadsAFileOpenElsewhereAndGetTileDrawsEveryPixel()
+        {
+            byte[] rom = new byte[MapData + 0x3000];
+            byte[] packed = new byte[200];
+            // Map 0's palette: 32 colours, each as red as its number, packed into more than 64 bytes.
+            byte[] colours = Enumerable.Range(0, 64).Select(i => (byte)(i % 2 == 0 ? i / 2 : 0)).ToArray();
+            int size = new LZ77().Compress(colours.Length, colours, ref packed);
+            Pointer(rom, 0, 0xC, 0x100);
+            Put(rom, MapData + 0x100, packed.Take(size).ToArray());
+            // Two tiles of random pixels.
+            byte[] tiles = new byte[64];
+            new System.Random(1).NextBytes(tiles);
+            size = new LZ77().Compress(tiles.Length, tiles, ref packed);
+            Pointer(rom, 0, 0x0, 0x200);
+            Put(rom, MapData + 0x200, 0x10, 0x00, 0x00, 0x00);
+            Put(rom, MapData + 0x204, packed.Take(size).ToArray());
+            // Heights: one cell, the last of the first row.
+            Pointer(rom, 0, 0x10, 0x300);
+            Put(rom, MapData + 0x300, 0x01, 0xFF, 0xFF, 0xFF, 0x1E, 0x00, 0x02, 0x00, 1, 2, 0x00, 0x00, 0x00, 0x00);
+            Pointer(rom, 0, 0x4, 0x800);
+            Put(rom, MapData + 0x800, 0x01, 0xFF, 0xFF, 0xFF);
+
+            string path = Save(rom);
+            FFTAMap map;
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                map = new FFTAMap(path, 0);
+            }
+            File.Delete(path);
+
+            Assert.Equal(new[] { 16, 1 }, new[] { Get<int>(map, "_mapwidth"), Get<int>(map, "_mapdepth") });
+            // Tile 1 under palette 1: the low nibble is the left pixel, and colour 16 is transparent.
+            Bitmap tile = (Bitmap)Call(map, "GetTile", 1, 1);
+            for (int y = 0; y < 8; y++)
+                for (int x = 0; x < 8; x++)
+                {
+                    int colour = 16 + ((tiles[32 + y * 4 + x / 2] >> (x % 2 * 4)) & 0xF);
+                    Color pixel = tile.GetPixel(x, y);
+                    Assert.Equal(colour == 16 ? 0 : Color.FromArgb(colour * 8, 0, 0).ToArgb(), pixel.A == 0 ? 0 : pixel.ToArgb());
+                }
+        }
     }
 }
