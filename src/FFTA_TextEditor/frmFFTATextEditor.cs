@@ -36,9 +36,9 @@ namespace FFTA_TextEditor
 					byte[] tempDataBytes = new byte[fileBrowser.Length];
 					fileBrowser.Read(tempDataBytes, 0, (int)fileBrowser.Length);
 
-					// The game code sits at file offsets 0xAC to 0xAF. Only a file whose code
-					// reads "AFXE" is accepted and recorded as the most recent one.
-					if (string.Concat((char)tempDataBytes[172], (char)tempDataBytes[173], (char)tempDataBytes[174], (char)tempDataBytes[175]) == "AFXE")
+					// The game code sits at file offsets 0xAC to 0xAF. Only a file that reaches them
+					// and whose code reads "AFXE" is accepted and recorded as the most recent one.
+					if (tempDataBytes.Length > 175 && string.Concat((char)tempDataBytes[172], (char)tempDataBytes[173], (char)tempDataBytes[174], (char)tempDataBytes[175]) == "AFXE")
 					{
 						ROMFile = ROM;
 						ROMarray = tempDataBytes.ToList();
@@ -310,12 +310,13 @@ namespace FFTA_TextEditor
 							break;
 					}
 
-					// This counts only roots that parsed. A bad entry adds no root, so
-					// Nodes[rootadded] stays aligned with the node just added.
+					// Counts the roots added, so Nodes[rootadded] is the node just added. An
+					// entry that fails after adding its root moves the count past it below.
 					rootadded++;
 				}
 				catch
 				{
+					rootadded = trvBookmarks.Nodes.Count;
 					MessageBox.Show("String Bookmarks File Corrupt.");
 				}
 			}
