@@ -177,10 +177,8 @@ namespace FFTA_AIO
                             }
                         }
                     }
-                    // index only moves on when decoding actually ran, so an entry of size 0 leaves
-                    // it where it was.
-                    index++;
                 }
+                index++;
             }
             return ret.ToArray();
         }
