@@ -10,27 +10,12 @@ namespace FFTAROMEditor
     class LZ77
     {
         /// <summary>
-        /// Returns the value before adding, like a postfix increment by optionalValue.
-        /// </summary>
-        int Inc(ref int variable, int optionalValue = 1) {
-            int temp = variable;
-            variable = variable + optionalValue;
-            return temp;
-        }
-
-        int Dec(ref int source) {
-            int temp = source;
-            source--;
-            return temp;
-        }
-
-        /// <summary>
         /// dest must already hold at least header / 256 bytes; that size is also the return value.
         /// </summary>
         public int Decompress(byte[] source, ref byte[] dest)
         {
             int DataSize = source[0] | (source[1] << 8) | (source[2] << 16) | (source[3] << 24);
-            int j, disp;
+            int disp;
             int sourcepos = 4, destpos = 0;
             int blockcount, count, bit;
             int sizeRemaining = DataSize / 256;
@@ -48,12 +33,12 @@ namespace FFTAROMEditor
                     {
                         // Big-endian pair: the top 4 bits are length minus 3 and the low 12 bits
                         // distance minus 1, so 0x30 0x05 copies 6 bytes from 6 back.
-                        int toInt = (source[sourcepos] << 8) | (source[sourcepos + 1]);
+                        int pair = (source[sourcepos] << 8) | (source[sourcepos + 1]);
                         sourcepos += 2;
-                        blockcount = (toInt >> 12) + 3;
-                        disp = (toInt & 0x0FFF);
+                        blockcount = (pair >> 12) + 3;
+                        disp = (pair & 0x0FFF);
 
-                        int displacementCount = destpos - disp - 1;
+                        int copyPos = destpos - disp - 1;
 
                         // Copies byte by byte, so an overlapping copy repeats recent output;
                         // distance 1 fills a run.
@@ -61,10 +46,10 @@ namespace FFTAROMEditor
                         {
                             // Positions before the start of the output are skipped, and those
                             // bytes are left as they are.
-                            if (displacementCount >= 0)
-                                dest[destpos] = dest[displacementCount];
+                            if (copyPos >= 0)
+                                dest[destpos] = dest[copyPos];
                             destpos++;
-                            displacementCount++;
+                            copyPos++;
                             sizeRemaining--;
                             // Stops mid-group as soon as the size is reached; the remaining items
                             // are ignored.
@@ -95,7 +80,7 @@ namespace FFTAROMEditor
         public int Decompress(BinaryReader br, out byte[] dest)
         {
             int DataSize = br.ReadInt32();
-            int j, disp;
+            int disp;
             int destpos = 0;
             int blockcount, count, bit;
             int sizeRemaining = DataSize / 256;
@@ -110,18 +95,18 @@ namespace FFTAROMEditor
                 {
                     if ((flags & 0x80) != 0)
                     {
-                        int toInt = (br.ReadByte() << 8) | br.ReadByte();
-                        blockcount = (toInt >> 12) + 3;
-                        disp = (toInt & 0x0FFF);
+                        int pair = (br.ReadByte() << 8) | br.ReadByte();
+                        blockcount = (pair >> 12) + 3;
+                        disp = (pair & 0x0FFF);
 
-                        int displacementCount = destpos - disp - 1;
+                        int copyPos = destpos - disp - 1;
 
                         for (count = 0; count < blockcount; count++)
                         {
-                            if (displacementCount >= 0)
-                                dest[destpos] = dest[displacementCount];
+                            if (copyPos >= 0)
+                                dest[destpos] = dest[copyPos];
                             destpos++;
-                            displacementCount++;
+                            copyPos++;
                             sizeRemaining--;
                             if (sizeRemaining == 0)
                             {
@@ -154,16 +139,15 @@ namespace FFTAROMEditor
         {
             int destpos = 0; //The position of the destination's current write address
             int srcbackpos;  //The source position in a previous block to compress from
-            int outflag = 0; //Stores the amount of blocks compressed
             int srcpos = 0;  //Stores the actual position in the source for compression operations
-            int blockFill = 0; //Stores the scan position in the source while looking for a match
+            int scanPos = 0; //Stores the scan position in the source while looking for a match
 
-            int bufferpos;   //Stores temporary position in buffer for certain calculations
+            int matchLength; //Stores the length of the match at the distance being tried
 
-            int srcBackPosSubtr; //Stores temporary rel. difference for another calculation
-            int amountComprSize; //Buffer value
+            int matchDistance; //Stores that distance minus 1, as a reference holds it
+            int lookBack;    //Stores how far back the match being tried starts
 
-            byte flags;        //Stores flags for Unknown stuffs
+            byte flags;        //Stores one bit per block, set where the block is a reference
             byte[,] buffer = new byte[8, 2]; //Contains 8 blocks of 16 bits each
 
             // A sourceSize of 0x2000 gives the header 10 00 20 00.
@@ -183,57 +167,53 @@ namespace FFTAROMEditor
                 {
                     // The look-back window is capped at 4096 because distances have 12 bits.
                     if (srcpos < 4096)
-                        amountComprSize = srcpos;
+                        lookBack = srcpos;
                     else
-                        amountComprSize = 4096;
+                        lookBack = 4096;
 
-                    int lastmax = 0;
-                    int comprLength = 0;
+                    int longestMatch = 0;
+                    int longestDistance = 0;
 
-                    while (amountComprSize > 1)
+                    while (lookBack > 1)
                     {
-                        blockFill = srcpos;
-                        srcbackpos = srcpos - amountComprSize;
+                        scanPos = srcpos;
+                        srcbackpos = srcpos - lookBack;
 
-                        while (source[Inc(ref blockFill)] == source[Inc(ref srcbackpos)])
+                        while (source[scanPos++] == source[srcbackpos++])
                         {
-                            if (blockFill >= sourceSize) break;
+                            if (scanPos >= sourceSize) break;
                         }
 
-                        bufferpos = blockFill - srcpos - 1;
-                        srcBackPosSubtr = blockFill - srcbackpos - 1;
+                        matchLength = scanPos - srcpos - 1;
+                        matchDistance = scanPos - srcbackpos - 1;
 
-                        if (bufferpos > lastmax)
+                        if (matchLength > longestMatch)
                         {
-                            lastmax = bufferpos;
-                            comprLength = srcBackPosSubtr;
+                            longestMatch = matchLength;
+                            longestDistance = matchDistance;
                         }
                         // 18 is the longest match a reference can encode (15 + 3).
-                        if (lastmax > 18) break;
+                        if (longestMatch > 18) break;
 
-                        Dec(ref amountComprSize);
+                        lookBack--;
                     }
 
                     // Shorter matches stay literals, since a reference takes two bytes.
-                    if (lastmax >= 3)
+                    if (longestMatch >= 3)
                     {
                         flags = (byte)(flags | (1 << i));
 
-                        if (lastmax >= 18)
-                            lastmax = 18;
+                        if (longestMatch >= 18)
+                            longestMatch = 18;
 
-                        buffer[i, 0] = (byte)((lastmax - 3) * 0x10 | (comprLength / 256));
-                        buffer[i, 1] = (byte)(comprLength % 256);
+                        buffer[i, 0] = (byte)((longestMatch - 3) * 0x10 | (longestDistance / 256));
+                        buffer[i, 1] = (byte)(longestDistance % 256);
 
-                        Inc(ref srcpos, lastmax);
-
-                        Inc(ref outflag, 2);
+                        srcpos += longestMatch;
                     }
                     else
                     {
-                        buffer[i, 0] = source[Inc(ref srcpos)];
-
-                        Inc(ref outflag, 1); // Number of blocks + 1; because a raw block only has a size of 8 bits
+                        buffer[i, 0] = source[srcpos++];
                     }
                 }
 
@@ -241,14 +221,14 @@ namespace FFTAROMEditor
 
                 #region Data Block Writing
                 //Write the "value" to which block should use which compression mechanism    
-                dest[Inc(ref destpos) + 4] = flags;
+                dest[4 + destpos++] = flags;
 
                 for (int block = 7; block > i; block--) //Only the blocks coded above, so the last group ends with the source
                 {
                     // Output positions are offset by 4 to leave room for the header.
-                    dest[Inc(ref destpos) + 4] = buffer[block, 0]; //Write the block buffered above
+                    dest[4 + destpos++] = buffer[block, 0]; //Write the block buffered above
 
-                    if ((flags >= 0x80)) dest[Inc(ref destpos) + 4] = buffer[block, 1];
+                    if ((flags >= 0x80)) dest[4 + destpos++] = buffer[block, 1];
 
 
                     flags = (byte)(flags * 2 % 256);
