@@ -22,9 +22,9 @@ namespace FFTAROMEditor
             StringBuilder sb = new StringBuilder();
             byte[] source;
             int destLen, sourcePos = 0, destPos = 0;
-            int trackBackBytes = 0;
+            int copyPos = 0;
 
-            int count, current;
+            int count, distance;
 
             source = br.ReadBytes(4);
             // Big-endian length, so 00 00 12 34 gives 0x1234 = 4660 bytes.
@@ -38,8 +38,8 @@ namespace FFTAROMEditor
                     // In this listing the printed number is the absolute output position the copy
                     // starts from, not a distance. With destPos 100 and bytes 0x81 0x05 it is 100
                     // - 256 - 5 - 1, which is negative.
-                    trackBackBytes = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
-                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " -- --: Track back " + trackBackBytes.ToString() + " bytes from data and copy " + (((source[sourcePos] >> 3) & 0xF) + 3).ToString() + " bytes.");
+                    copyPos = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
+                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " -- --: Track back " + copyPos.ToString() + " bytes from data and copy " + (((source[sourcePos] >> 3) & 0xF) + 3).ToString() + " bytes.");
                     count = ((source[sourcePos] >> 3) & 0xF) + 3;
 
                     // Only destPos needs to move here, so that later back-reference positions come
@@ -76,16 +76,16 @@ namespace FFTAROMEditor
                 else if ((source[sourcePos] & 0x10) == 0x10)
                 {
                     // 14-bit distance from the second and third bytes, 0 to 16383.
-                    current = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
-                    trackBackBytes = destPos - current - 1;
-                    if (trackBackBytes < 0)
+                    distance = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
+                    copyPos = destPos - distance - 1;
+                    if (copyPos < 0)
                     {
-                        trackBackBytes = 0;
+                        copyPos = 0;
                     }
 
                     // Length: bits 6-7 of the second byte become bits 4-5, joined with the low
                     // nibble of the first, plus 4, giving 4 to 67.
-                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " " + source[sourcePos + 2].ToString("X2") + " --: Track back " + trackBackBytes.ToString() + " bytes from data and copy " + ((((source[sourcePos + 1] >> 2) & 48) | (source[sourcePos] & 15)) + 4).ToString() + " bytes.");
+                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " " + source[sourcePos + 2].ToString("X2") + " --: Track back " + copyPos.ToString() + " bytes from data and copy " + ((((source[sourcePos + 1] >> 2) & 48) | (source[sourcePos] & 15)) + 4).ToString() + " bytes.");
 
                     count = (((source[sourcePos + 1] >> 2) & 48) | (source[sourcePos] & 15)) + 4;
                     for (; count > 0; count--)
@@ -121,13 +121,13 @@ namespace FFTAROMEditor
                 {
                     // Long back-reference: a length byte, then a big-endian 16-bit distance, 4
                     // bytes in all.
-                    current = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
-                    trackBackBytes = destPos - current - 1;
-                    if (trackBackBytes < 0)
+                    distance = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
+                    copyPos = destPos - distance - 1;
+                    if (copyPos < 0)
                     {
-                        trackBackBytes = 0;
+                        copyPos = 0;
                     }
-                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " " + source[sourcePos + 2].ToString("X2") + source[sourcePos + 3].ToString("X2") + ": Track back " + trackBackBytes.ToString() + " bytes from data and copy " + (source[sourcePos + 1] + 5).ToString() + " bytes.");
+                    sb.AppendLine(source[sourcePos].ToString("X2") + " " + source[sourcePos + 1].ToString("X2") + " " + source[sourcePos + 2].ToString("X2") + source[sourcePos + 3].ToString("X2") + ": Track back " + copyPos.ToString() + " bytes from data and copy " + (source[sourcePos + 1] + 5).ToString() + " bytes.");
                     count = source[sourcePos + 1] + 5;
                     for (; count > 0; count--)
                     {
@@ -160,7 +160,7 @@ namespace FFTAROMEditor
             try
             {
                 int destLen, sourcePos = 0, destPos = 0;
-                int trackBackBytes = 0, curBytes = 0, count;
+                int copyPos = 0, distance = 0, count;
 
                 destLen = source[3] | (source[2] << 8) | (source[1] << 16) | (source[0] << 24);
                 sourcePos = 4;
@@ -172,14 +172,14 @@ namespace FFTAROMEditor
                         // all of the next byte) and a length of bits 3-6 plus 3, 3 to 18. Copying
                         // one byte at a time allows the source to overlap the output, so it can
                         // repeat a pattern. With 0x98 0x00 the previous byte is repeated 6 times.
-                        trackBackBytes = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
+                        copyPos = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
                         count = ((source[sourcePos] >> 3) & 0xF) + 3;
 
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
+                            dest[destPos] = dest[copyPos];
                             destPos++;
-                            trackBackBytes++;
+                            copyPos++;
                         }
                         sourcePos++;
                     }
@@ -214,19 +214,19 @@ namespace FFTAROMEditor
                     }
                     else if ((source[sourcePos] & 0x10) == 0x10) //And with 0001 0000
                     {
-                        curBytes = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
-                        trackBackBytes = destPos - curBytes - 1;
+                        distance = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
+                        copyPos = destPos - distance - 1;
                         // A distance that reaches before the start of the output is clamped to
                         // position 0.
-                        if (trackBackBytes < 0)
+                        if (copyPos < 0)
                         {
-                            trackBackBytes = 0;
+                            copyPos = 0;
                         }
                         count = (((source[sourcePos + 1] >> 2) & 48) | (source[sourcePos] & 15)) + 4;
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
-                            trackBackBytes++;
+                            dest[destPos] = dest[copyPos];
+                            copyPos++;
                             destPos++;
                             if (destPos >= destLen)
                             {
@@ -266,24 +266,24 @@ namespace FFTAROMEditor
                     }
                     else if (source[sourcePos] == 0)
                     {
-                        curBytes = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
-                        trackBackBytes = destPos - curBytes - 1;
-                        if (trackBackBytes < 0)
+                        distance = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
+                        copyPos = destPos - distance - 1;
+                        if (copyPos < 0)
                         {
-                            trackBackBytes = 0;
+                            copyPos = 0;
                         }
                         // Length byte plus 5, 5 to 260, matching the range GetCompressionIndex
                         // allows for index 3.
                         count = source[sourcePos + 1] + 5;
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
+                            dest[destPos] = dest[copyPos];
                             destPos++;
                             if (destPos >= destLen)
                             {
                                 break;
                             }
-                            trackBackBytes++;
+                            copyPos++;
                         }
                         sourcePos += 3;
                     }
@@ -310,7 +310,7 @@ namespace FFTAROMEditor
             {
                 byte[] source;
                 int destLen, sourcePos = 0, destPos = 0;
-                int trackBackBytes = 0, curBytes = 0, count;
+                int copyPos = 0, distance = 0, count;
                 source = br.ReadBytes(4);
                 destLen = source[3] | (source[2] << 8) | (source[1] << 16) | (source[0] << 24);
                 // Checked before allocating, so a bad header cannot trigger a huge allocation.
@@ -328,14 +328,14 @@ namespace FFTAROMEditor
                 {
                     if ((source[sourcePos] & 0x80) == 0x80) //And with 1000 0000
                     {
-                        trackBackBytes = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
+                        copyPos = destPos - ((source[sourcePos] & 7) << 8) - source[sourcePos + 1] - 1;
                         count = ((source[sourcePos] >> 3) & 0xF) + 3;
 
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
+                            dest[destPos] = dest[copyPos];
                             destPos++;
-                            trackBackBytes++;
+                            copyPos++;
                         }
                         sourcePos++;
                     }
@@ -362,17 +362,17 @@ namespace FFTAROMEditor
                     }
                     else if ((source[sourcePos] & 0x10) == 0x10) //And with 0001 0000
                     {
-                        curBytes = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
-                        trackBackBytes = destPos - curBytes - 1;
-                        if (trackBackBytes < 0)
+                        distance = ((source[sourcePos + 1] & 0x3F) << 8) | (source[sourcePos + 2]);
+                        copyPos = destPos - distance - 1;
+                        if (copyPos < 0)
                         {
-                            trackBackBytes = 0;
+                            copyPos = 0;
                         }
                         count = (((source[sourcePos + 1] >> 2) & 48) | (source[sourcePos] & 15)) + 4;
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
-                            trackBackBytes++;
+                            dest[destPos] = dest[copyPos];
+                            copyPos++;
                             destPos++;
                         }
                         sourcePos += 2;
@@ -400,18 +400,18 @@ namespace FFTAROMEditor
                     }
                     else if (source[sourcePos] == 0)
                     {
-                        curBytes = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
-                        trackBackBytes = destPos - curBytes - 1;
-                        if (trackBackBytes < 0)
+                        distance = source[sourcePos + 3] | (source[sourcePos + 2] << 8);
+                        copyPos = destPos - distance - 1;
+                        if (copyPos < 0)
                         {
-                            trackBackBytes = 0;
+                            copyPos = 0;
                         }
                         count = source[sourcePos + 1] + 5;
                         for (; count > 0; count--)
                         {
-                            dest[destPos] = dest[trackBackBytes];
+                            dest[destPos] = dest[copyPos];
                             destPos++;
-                            trackBackBytes++;
+                            copyPos++;
                         }
                         sourcePos += 3;
                     }
@@ -622,8 +622,8 @@ namespace FFTAROMEditor
 
             while (i < sourceSize)
             {
-                int lastLength, uncommpressed = 0;
-                int opLen;
+                int trailingZeros, uncompressed = 0;
+                int trailingFFs;
 
                 foundLength = 0;
                 found = -1;
@@ -644,41 +644,41 @@ namespace FFTAROMEditor
                         // Zero and 0xFF bytes at the end of the pending unmatched run. If a match
                         // begins with more of the same byte, the two together would be better
                         // written as a fill, so the match is dropped.
-                        lastLength = CompareBytes(source, i, uncommpressed - 1, 0, true);
-                        opLen = CompareBytes(source, i, uncommpressed - 1, 0xFF, true);
+                        trailingZeros = CompareBytes(source, i, uncompressed - 1, 0, true);
+                        trailingFFs = CompareBytes(source, i, uncompressed - 1, 0xFF, true);
                         // A single pending byte that begins a run of zeros, or of 0xFF, is kept
                         // unmatched so the fill commands can take the whole run.
-                        if (uncommpressed == 1 && source[i] == 0 && source[i + 1] == 0) //Prevent yet more single bytes from disappearing
+                        if (uncompressed == 1 && source[i] == 0 && source[i + 1] == 0) //Prevent yet more single bytes from disappearing
                         {
                             found = -1;
                         }
-                        else if (uncommpressed == 1 && source[i] == 0xFF && source[i + 1] == 0xFF && source[i + 2] == 0xFF)//Do the same, but with 0xFF
+                        else if (uncompressed == 1 && source[i] == 0xFF && source[i + 1] == 0xFF && source[i + 2] == 0xFF)//Do the same, but with 0xFF
                         {
                             found = -1;
                         }
-                        else if (uncommpressed == 2 && source[i] == 0xFF && source[i + 1] == 0xFF)
+                        else if (uncompressed == 2 && source[i] == 0xFF && source[i + 1] == 0xFF)
                         {
                             found = -1;
                         }
                         else
                         {
 
-                            if (lastLength > 0)
+                            if (trailingZeros > 0)
                             {
                                 if ((j = CompareBytes(source, k, foundLength, 0)) > 0)
                                 {
-                                    if (lastLength + j >= 2)
+                                    if (trailingZeros + j >= 2)
                                     {
                                         found = -1; //Prevent disappearing bytes before 0s via commands 0x00.
                                     }
                                 }
                             }
 
-                            if (opLen > 0)
+                            if (trailingFFs > 0)
                             {
                                 if ((j = CompareBytes(source, k, foundLength, 0xFF)) > 0)
                                 {
-                                    if (opLen + j >= 3)
+                                    if (trailingFFs + j >= 3)
                                     {
                                         found = -1; //Prevent disappearing bytes before 0xFFs via commands 0x01.
                                     }
@@ -686,7 +686,7 @@ namespace FFTAROMEditor
                             }
 
                             //Another fix has to be made in the scenario where I would use a 0x00 command when there's already one before or two before, causing extra bytes to be added. The fix: don't. Use another compression index instead - or uncompressed. This issue occurs when compression is 3:1 (for example the first issue that pops up is at the end of MANDRAKE.BIN)
-                            if (lastLength == 0)
+                            if (trailingZeros == 0)
                             {
                                 j = CompareBytes(source, k, foundLength, 0);
                                 if (j >= foundLength - 1 && j >= 2)
@@ -699,7 +699,7 @@ namespace FFTAROMEditor
 
                     if (found == -1)
                     {
-                        uncommpressed++;
+                        uncompressed++;
                         k++;
                     }
                 }
@@ -710,10 +710,10 @@ namespace FFTAROMEditor
 
                 // Writes the unmatched run. Zero runs of 2 or more and 0xFF runs of 3 or more
                 // become fill commands, and the bytes before them become a literal command.
-                while (uncommpressed > 0)
+                while (uncompressed > 0)
                 {
-                    uncomprBack = FindFirstInstanceOfArray(source, i, uncommpressed, 0, 2, out uncomprOp0);
-                    uncomprBackFF = FindFirstInstanceOfArray(source, i, uncommpressed, 0xFF, 3, out uncomprOpFF);
+                    uncomprBack = FindFirstInstanceOfArray(source, i, uncompressed, 0, 2, out uncomprOp0);
+                    uncomprBackFF = FindFirstInstanceOfArray(source, i, uncompressed, 0xFF, 3, out uncomprOpFF);
 
                     if (uncomprOp0 >= 2 || uncomprOpFF >= 3)
                     {
@@ -730,7 +730,7 @@ namespace FFTAROMEditor
                                     {
                                         ret.Add(source[i]);
                                         i++;
-                                        uncommpressed--;
+                                        uncompressed--;
                                         uncomprBack--;
                                     }
                                 }
@@ -746,7 +746,7 @@ namespace FFTAROMEditor
                                 {
                                     ret.Add(source[i]);
                                     i++;
-                                    uncommpressed--;
+                                    uncompressed--;
                                     uncomprBack--;
                                 }
                             }
@@ -758,7 +758,7 @@ namespace FFTAROMEditor
                                 uncomprOp0 -= 2;
                                 uncomprOp0 &= 0x1F;
                                 ret.Add((byte)(0x20 | uncomprOp0));
-                                uncommpressed -= uncomprOp0 + 2;
+                                uncompressed -= uncomprOp0 + 2;
                                 i += uncomprOp0 + 2;
                             }
                             else if (uncomprOp0 >= 3)
@@ -767,7 +767,7 @@ namespace FFTAROMEditor
                                 uncomprOp0 -= 3;
                                 uncomprOp0 &= 0xFF;
                                 ret.Add((byte)uncomprOp0);
-                                uncommpressed -= uncomprOp0 + 3;
+                                uncompressed -= uncomprOp0 + 3;
                                 i += uncomprOp0 + 3;
                             }
                         }
@@ -784,7 +784,7 @@ namespace FFTAROMEditor
                                     {
                                         ret.Add(source[i]);
                                         i++;
-                                        uncommpressed--;
+                                        uncompressed--;
                                         uncomprBackFF--;
                                     }
                                 }
@@ -800,7 +800,7 @@ namespace FFTAROMEditor
                                 {
                                     ret.Add(source[i]);
                                     i++;
-                                    uncommpressed--;
+                                    uncompressed--;
                                     uncomprBackFF--;
                                 }
                             }
@@ -811,7 +811,7 @@ namespace FFTAROMEditor
                                 uncomprOpFF -= 3;
                                 uncomprOpFF &= 0xFF;
                                 ret.Add((byte)uncomprOpFF);
-                                uncommpressed -= uncomprOpFF + 3;
+                                uncompressed -= uncomprOpFF + 3;
                                 i += uncomprOpFF + 3;
                             }
                         }
@@ -820,28 +820,28 @@ namespace FFTAROMEditor
 
                     // Literal commands hold at most 64 bytes, so longer runs are split into full
                     // 0x7F blocks first.
-                    while (uncommpressed > 64)
+                    while (uncompressed > 64)
                     {
                         ret.Add((byte)(0x7F));
                         for (j = 0; j < 64; j++)
                         {
                             ret.Add(source[i]);
                             i++;
-                            uncommpressed--;
+                            uncompressed--;
                         }
                     }
 
-                    ret.Add((byte)(0x40 + (((uncommpressed - 1) & 0x3F))));
-                    if (i + uncommpressed > sourceSize)
+                    ret.Add((byte)(0x40 + (((uncompressed - 1) & 0x3F))));
+                    if (i + uncompressed > sourceSize)
                     {
-                        uncommpressed = sourceSize - i;
+                        uncompressed = sourceSize - i;
                     }
 
-                    while (uncommpressed > 0)
+                    while (uncompressed > 0)
                     {
                         ret.Add(source[i]);
                         i++;
-                        uncommpressed--;
+                        uncompressed--;
                     }
                 }
 
