@@ -100,18 +100,18 @@ namespace FFTA_AIO
                 relative += 2;
 
                 // opLen gives how many low bits of a 16-bit back-reference word hold the position.
-                // For opLen 3 the mask is 0x0FFF, and truncor 5 leaves the top bits as the count.
+                // For opLen 3 the mask is 0x0FFF, and countShift 5 leaves the top bits as the count.
                 int mask = 0xFFFF >> (opLen + 1);
 
-                int outOffset = 0;
+                int outSize = 0;
                 int size = 0, backPos = 0;
                 if (opType == 0) //uncompressed (copy out)
                 {
-                    outOffset = backLen;
+                    outSize = backLen;
                 }
                 else if (opType == 3)
                 {
-                    outOffset = (((mArray[adjusted]) << 8) | (mArray[adjusted + 1]));
+                    outSize = (((mArray[adjusted]) << 8) | (mArray[adjusted + 1]));
                     adjusted += 2;
                 }
                 else
@@ -120,10 +120,10 @@ namespace FFTA_AIO
                 }
                 // Type 3 takes its output size from the first two bytes of the entry's own data;
                 // type 0 takes it from the header.
-                if (outOffset != size)
+                if (outSize != size)
                 {
-                    int truncor = 8 - opLen;
-                    while (size != outOffset)
+                    int countShift = 8 - opLen;
+                    while (size != outSize)
                     {
                         int count;
 
@@ -143,7 +143,7 @@ namespace FFTA_AIO
                                 adjusted++;
                             }
 
-                            if (size > outOffset)
+                            if (size > outSize)
                             {
                                 break;
                             }
@@ -152,7 +152,7 @@ namespace FFTA_AIO
                         {
                             // Count comes from the bits above the position mask plus 3. For
                             // example, with opLen 3 the byte 0x48 gives (0x90 >> 5) + 3 = 7.
-                            count = (mArray[adjusted] * 2) >> truncor;
+                            count = (mArray[adjusted] * 2) >> countShift;
                             count += 3;
                             count &= 0xFFFF;
 
@@ -171,7 +171,7 @@ namespace FFTA_AIO
                                 ret.Add((mArray[relative + i + backPos]));
                             }
 
-                            if (size > outOffset)
+                            if (size > outSize)
                             {
                                 break;
                             }
@@ -205,9 +205,8 @@ namespace FFTA_AIO
             }
             Bitmap bmp = new Bitmap(width, height);
             BitmapData data = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            // Despite the name this is the row stride in bytes; pixels are 4 bytes each in BGRA
-            // order.
-            int bytesPerPixel = data.Stride;
+            // The row stride in bytes; pixels are 4 bytes each in BGRA order.
+            int stride = data.Stride;
             unsafe
             {
                 byte* ptr = (byte*)data.Scan0;
@@ -220,14 +219,14 @@ namespace FFTA_AIO
                             for (int k = 0; k < 8; k += 2)
                             {
                                 // Colour index 0 is given alpha 0, so it is transparent.
-                                ptr[((xOffset + k) * 4) + ((yOffset + j) * bytesPerPixel) + 3] = (byte)(((bytes[index] & 0xF) == 0) ? 0x0 : 255);
-                                ptr[((xOffset + k) * 4) + ((yOffset + j) * bytesPerPixel) + 2] = palette[bytes[index] & 0xF].R;
-                                ptr[((xOffset + k) * 4) + ((yOffset + j) * bytesPerPixel) + 1] = palette[bytes[index] & 0xF].G;
-                                ptr[((xOffset + k) * 4) + ((yOffset + j) * bytesPerPixel) + 0] = palette[bytes[index] & 0xF].B;
-                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * bytesPerPixel) + 3] = (byte)(((bytes[index] / 0x10) == 0) ? 0x0 : 255);
-                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * bytesPerPixel) + 2] = palette[bytes[index] / 0x10].R;
-                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * bytesPerPixel) + 1] = palette[bytes[index] / 0x10].G;
-                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * bytesPerPixel) + 0] = palette[bytes[index] / 0x10].B;
+                                ptr[((xOffset + k) * 4) + ((yOffset + j) * stride) + 3] = (byte)(((bytes[index] & 0xF) == 0) ? 0x0 : 255);
+                                ptr[((xOffset + k) * 4) + ((yOffset + j) * stride) + 2] = palette[bytes[index] & 0xF].R;
+                                ptr[((xOffset + k) * 4) + ((yOffset + j) * stride) + 1] = palette[bytes[index] & 0xF].G;
+                                ptr[((xOffset + k) * 4) + ((yOffset + j) * stride) + 0] = palette[bytes[index] & 0xF].B;
+                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * stride) + 3] = (byte)(((bytes[index] / 0x10) == 0) ? 0x0 : 255);
+                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * stride) + 2] = palette[bytes[index] / 0x10].R;
+                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * stride) + 1] = palette[bytes[index] / 0x10].G;
+                                ptr[((xOffset + k + 1) * 4) + ((yOffset + j) * stride) + 0] = palette[bytes[index] / 0x10].B;
                                 index++;
                             }
                         }
@@ -306,7 +305,7 @@ namespace FFTA_AIO
 
         public static int GetInt32(byte byte0, byte byte1, byte byte2, byte byte3)
         {
-            return (int)(byte0 | (byte1 << 8) | (byte2 << 16) | (byte3 << 24));
+            return byte0 | (byte1 << 8) | (byte2 << 16) | (byte3 << 24);
         }
 
         public static int GetInt32(List<byte> array, int pos)
@@ -345,7 +344,7 @@ namespace FFTA_AIO
         /// 15-bit colour with red in bits 0-4, green in 5-9 and blue in 10-14, each scaled to 8
         /// bits by shifting left 3. 0x7FFF becomes (248,248,248).
         /// </summary>
-        public static System.Drawing.Color Get24BitColor(Int16 color)
+        public static Color Get24BitColor(Int16 color)
         {
             return Color.FromArgb(255, (color & 0x1F) << 0x3, (color & 0x3E0) >> 0x2, (color & 0x7C00) >> 0x7);
         }
