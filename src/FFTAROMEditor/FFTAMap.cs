@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
-using FFTAROMEditor;
 
 namespace FFTAROMEditor
 {
@@ -39,7 +38,7 @@ namespace FFTAROMEditor
         const int mapOffsetAnim3Dest = 0x48;
         const int mapOffsetAnim4Dest = 0x4C;
         const int mapOffset50 = 0x50;
-        const int mapOffset54 = 0x54;
+        const int mapOffsetPaletteSource = 0x54;
         const int mapOffset55 = 0x55;
         const int mapOffsetPaletteIndex = 0x56;
         const int mapOffset57 = 0x57;
@@ -195,36 +194,36 @@ namespace FFTAROMEditor
 
         private unsafe Image GetTile(int index, int palette)
         {
-            Image i = new Bitmap(8, 8);
+            Image tile = new Bitmap(8, 8);
 
             // Cache slot for one tile under one palette: tile 5 with palette 2 uses slot 2005.
             int pos = index + (palette * maxTiles);
 
             BitmapData data = _tiles.LockBits(new Rectangle(0, 0, _tiles.Width, _tiles.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
-            int _stride = data.Stride;
-            int cur_pixel = 0;
+            int stride = data.Stride;
+            int colour = 0;
             int current = 0;
 
-            byte* p = (byte*)(void*)data.Scan0;
+            byte* p = (byte*)data.Scan0;
 
             if (!_tilesDrawn[pos])
             {
-                for (int i1 = 0; i1 < 8; i1++)
+                for (int row = 0; row < 8; row++)
                 {
-                    for (int j = 0; j < 8; j++)
+                    for (int column = 0; column < 8; column++)
                     {
                         // A tile takes 32 bytes, 4 a row, two pixels a byte with the low nibble on the
                         // left. A nibble picks one of the 16 colours in this palette's row.
-                        cur_pixel = ((_tiledata[0][index * 32 + i1 * 4 + j / 2] >> (j % 2 * 4)) & 0xF) + (palette * 16);
+                        colour = ((_tiledata[0][index * 32 + row * 4 + column / 2] >> (column % 2 * 4)) & 0xF) + (palette * 16);
                         // The slot's 8x8 square: tiles side by side, one row of tiles per palette.
-                        current = (palette * 8 + i1) * _stride + (index * 8 + j) * 4;
+                        current = (palette * 8 + row) * stride + (index * 8 + column) * 4;
 
-                        p[current] = _palette[cur_pixel].B;
-                        p[current + 1] = _palette[cur_pixel].G;
-                        p[current + 2] = _palette[cur_pixel].R;
+                        p[current] = _palette[colour].B;
+                        p[current + 1] = _palette[colour].G;
+                        p[current + 2] = _palette[colour].R;
                         // Colour 0 of each 16-colour row is drawn transparent.
-                        p[current + 3] = (cur_pixel % 16) == 0 ? (byte)0x00 : _palette[cur_pixel].A;
+                        p[current + 3] = (colour % 16) == 0 ? (byte)0x00 : _palette[colour].A;
                     }
                 }
 
@@ -233,12 +232,12 @@ namespace FFTAROMEditor
 
             _tiles.UnlockBits(data);
 
-            using (Graphics g = Graphics.FromImage(i))
+            using (Graphics g = Graphics.FromImage(tile))
             {
                 g.DrawImage(_tiles, new Rectangle(0, 0, 8, 8), new Rectangle(index * 8, palette * 8, 8, 8), GraphicsUnit.Pixel);
             }
 
-            return i;
+            return tile;
         }
 
         /// <summary>
@@ -373,7 +372,7 @@ namespace FFTAROMEditor
             // skip four more bytes first.
             if (data_token == 0x10)
             {
-                byte[] result = new byte[maxTiles * 8 * 4];
+                byte[] result;
 
                 // Only data that unpacks to at least one byte is kept, so _tiledata can stay
                 // empty.
@@ -413,7 +412,7 @@ namespace FFTAROMEditor
 
         private void LoadPalette(BinaryReader br, int mapIndex)
         {
-            br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + 0x54;
+            br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + mapOffsetPaletteSource;
 
             // The low two bits choose the palette source. 0 means this map's own palette; any
             // other value means a shared table indexed by the byte at 0x56.
@@ -421,14 +420,14 @@ namespace FFTAROMEditor
 
             if (mapPaletteMetadata == 0)
             {
-                br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + 0xC;
+                br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + mapOffsetPalette;
 
                 br.BaseStream.Position = mapDataBase + br.ReadInt32();
 
                 if (br.ReadByte() == 0x10)
                 {
                     br.BaseStream.Position -= 1;
-                    byte[] result = new byte[1024];
+                    byte[] result;
                     if (lz77.Decompress(br, out result) > 0)
                     {
                         CreatePaletteFromBytes(result, result.Length / 2);
@@ -444,7 +443,7 @@ namespace FFTAROMEditor
             }
             else
             {
-                br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + 0x56;
+                br.BaseStream.Position = mapDataBase + (mapDataSize * mapIndex) + mapOffsetPaletteIndex;
 
                 int paletteindex = br.ReadByte();
 
@@ -494,7 +493,7 @@ namespace FFTAROMEditor
         /// </summary>
         private Color Get32BitColor(short color)
         {
-            return Color.FromArgb(((byte)0xFF), (byte)(((color & 0x1F) * 0x08)), (byte)(((color & 0x3E0) / 0x20 * 0x08)), (byte)(((color & 0x7C00) / 0x400 * 0x08)));
+            return Color.FromArgb(0xFF, (color & 0x1F) * 0x08, (color & 0x3E0) / 0x20 * 0x08, (color & 0x7C00) / 0x400 * 0x08);
         }
     }
 }
