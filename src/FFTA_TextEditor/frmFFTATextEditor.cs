@@ -31,10 +31,10 @@ namespace FFTA_TextEditor
 			if (File.Exists(ROM))
 			{
 				//Open the file.
-				using (FileStream fileBrowser = new FileStream(ROM, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream romStream = new FileStream(ROM, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
-					byte[] tempDataBytes = new byte[fileBrowser.Length];
-					fileBrowser.Read(tempDataBytes, 0, (int)fileBrowser.Length);
+					byte[] tempDataBytes = new byte[romStream.Length];
+					romStream.Read(tempDataBytes, 0, (int)romStream.Length);
 
 					// The game code sits at file offsets 0xAC to 0xAF. Only a file that reaches them
 					// and whose code reads "AFXE" is accepted and recorded as the most recent one.
@@ -49,14 +49,14 @@ namespace FFTA_TextEditor
 						return true;
 					}
 
-					fileBrowser.Close();
+					romStream.Close();
 				}
 			}
 
 			return false;
 		}
 
-		private void OpenROM()
+		private void PrepareROM()
 		{
 			// The string reader shares the same list as the editor, so writes into ROMarray show
 			// in its reads.
@@ -68,22 +68,22 @@ namespace FFTA_TextEditor
 
 		private void btnOpenROM_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog currentROM = new OpenFileDialog();
-			currentROM.Title = "Please select a ROM to open...";
-			currentROM.CheckFileExists = true;
-			currentROM.Filter = "Gameboy Advance ROM (*.GBA)|*.GBA|All Files|*.*";
-			currentROM.AutoUpgradeEnabled = false;
+			OpenFileDialog romDialog = new OpenFileDialog();
+			romDialog.Title = "Please select a ROM to open...";
+			romDialog.CheckFileExists = true;
+			romDialog.Filter = "Gameboy Advance ROM (*.GBA)|*.GBA|All Files|*.*";
+			romDialog.AutoUpgradeEnabled = false;
 
-			if (currentROM.ShowDialog(this) == DialogResult.OK)
+			if (romDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				if (!OpenROM(currentROM.FileName))
+				if (!OpenROM(romDialog.FileName))
 				{
 					MessageBox.Show("That does not appear to be a Final Fantasy Tactics Advance (US) file.\n\nPlease try to open a ROM with the Game Code \"AFXE\".", "Something went wrong");
 					return;
 				}
 
 				//Preparing the File
-				OpenROM();
+				PrepareROM();
 
 				this.btnLoadString.Enabled = true;
 				this.btnSaveString.Enabled = true;
@@ -330,7 +330,7 @@ namespace FFTA_TextEditor
 			//Checks to ensure we're clicking a node that has a string in it.
 			int newStringStart = -1;
 			// Root nodes start with a name, so parsing fails for them and only string nodes load.
-			if (int.TryParse(trvBookmarks.SelectedNode.Text.ToString().Substring(0, 7), System.Globalization.NumberStyles.HexNumber, null, out newStringStart))
+			if (int.TryParse(trvBookmarks.SelectedNode.Text.Substring(0, 7), System.Globalization.NumberStyles.HexNumber, null, out newStringStart))
 			{
 				numStringLocation.Value = newStringStart;
 				LoadString();
@@ -388,19 +388,19 @@ namespace FFTA_TextEditor
 			{
 				if (MessageBox.Show("Overwrite existing data?", "Commit Action", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Yes)
 				{
-					FileStream ms = new FileStream(ROMFile, FileMode.Open);
-					BinaryWriter bw = new BinaryWriter(ms);
+					FileStream romStream = new FileStream(ROMFile, FileMode.Open);
+					BinaryWriter bw = new BinaryWriter(romStream);
 
 					// The write starts at the string offset. When the header is kept, the seek
 					// skips its 2 bytes so the existing header stays in the file.
 					bw.Seek((int)numStringLocation.Value, System.IO.SeekOrigin.Begin);
-					if (chkHasHeader.Checked && overwriteHeader) bw.Write((UInt16)headerToSave);
+					if (chkHasHeader.Checked && overwriteHeader) bw.Write(headerToSave);
 					else if (chkHasHeader.Checked) bw.Seek((int)numStringLocation.Value + 2, SeekOrigin.Begin);
 
 					bw.Write(lastCalculatedData);
 
 					bw.Close();
-					ms.Close();
+					romStream.Close();
 
 					int tempPos = (int)numStringLocation.Value;
 
@@ -427,9 +427,8 @@ namespace FFTA_TextEditor
 					// Otherwise the tree is searched for a matching node.
 					if (trvBookmarks.SelectedNode != null)
 					{
-						int selectedNodeIndex = trvBookmarks.SelectedNode.Index;
 						int selectedStringStart = -1;
-						if (int.TryParse(trvBookmarks.SelectedNode.Text.ToString().Substring(0, 7), System.Globalization.NumberStyles.HexNumber, null, out selectedStringStart))
+						if (int.TryParse(trvBookmarks.SelectedNode.Text.Substring(0, 7), System.Globalization.NumberStyles.HexNumber, null, out selectedStringStart))
 						{
 							if ((int)numStringLocation.Value == selectedStringStart)
 							{

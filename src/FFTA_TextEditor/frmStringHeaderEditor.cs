@@ -42,7 +42,7 @@ namespace FFTA_TextEditor
         private void chkLZSS_CheckedChanged(object sender, EventArgs e)
         {
             // Only bit 1 changes and every other bit is kept, so 0x0103 unchecked becomes 0x0101.
-            returnHeader = (ushort)((returnHeader & 0xFFFD) + (chkLZSS.Checked == true ? 0x0002 : 0x0000));
+            returnHeader = (ushort)((returnHeader & 0xFFFD) + (chkLZSS.Checked ? 0x0002 : 0x0000));
 
             SetHeaderLabel();
         }
